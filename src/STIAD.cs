@@ -12,7 +12,7 @@ namespace stiadMod;
 public class STIAD : BaseUnityPlugin
 {
     public bool useSTIAD = true;
-    private bool wasKeyPressedLastFrame = false;
+    private bool[] wasKeyPressedLastFrame = new bool[4];
     private bool wasMousePressedLastFrame = false;
     Vector2 moveDir = new Vector2();
     Vector2 mouseDir = new Vector2();
@@ -139,14 +139,14 @@ public class STIAD : BaseUnityPlugin
             }
 
             // Edge detection: the toggle fires once per press, not every frame the key is held.
-            if (FastChangeMode.CheckRawPressed(ynum) && !wasKeyPressedLastFrame)
+            if (FastChangeMode.CheckRawPressed(ynum) && !wasKeyPressedLastFrame[ynum])
             {
                 useSTIAD = !useSTIAD;
             
                 self.room.game.cameras[0].hud.textPrompt.AddMessage(useSTIAD ? "圣徒吐舌全向模式开启 | Saint Tongue omnidirectional mode is on" : "圣徒吐舌全向模式关闭 | Saint Tongue omnidirectional mode is off", 10, 10, false, true);
             }
 
-            wasKeyPressedLastFrame = FastChangeMode.CheckRawPressed(ynum);
+            wasKeyPressedLastFrame[ynum] = FastChangeMode.CheckRawPressed(ynum);
 
             // Uses non-short-circuit & on two bools; the result equals &&.
             if (useSTIAD & !wasMousePressedLastFrame)

@@ -24,8 +24,7 @@ public class STIADOptions : OptionInterface
 		Logger = loggerSource;
         SkipTongueCheck = config.Bind("SkipTongueCheck", false);
         UseMouseButtonToStickOutTongue = config.Bind("UseMouseButtonToStickOutTongue", true);
-        // Default is 1 while the accepted range is 170 to 500.
-        SaintTonguiMaxLength = config.Bind("SaintTonguiMaxLength", 1f, new ConfigAcceptableRange<float>(170f, 500f));
+        SaintTonguiMaxLength = config.Bind("SaintTonguiMaxLength", 170f, new ConfigAcceptableRange<float>(170f, 500f));
         Fairness = config.Bind("Fairness", false);
         // Also decides in STAttach whether keyboard movement keys supply the tongue direction.
         UseMoveingKeyToSpitOutTongueInEightDirections = config.Bind<bool>("UseMoveingKeyToSpitOutTongueInEightDirections", true);

@@ -164,14 +164,7 @@ public class Player
                 self.mode = Mode.ShootingOut;
                 self.direction = d;
             };
-            if (On.Player.Tongue.Shoot is { } hook)
-            {
-                hook(orig, this, dir);
-            }
-            else
-            {
-                orig(this, dir);
-            }
+            (On.Player.Tongue.Shoot ?? ((o, self, d) => o(self, d)))(orig, this, dir);
         }
     }
 }
@@ -232,6 +225,10 @@ namespace Menu.Remix.MixedUI
     {
         public Configurable<T> Bind<T>(string key, T defaultValue, ValueTypes.ConfigAcceptableRange<T> accept = null)
         {
+            if (accept?.IsValid(defaultValue) == false)
+            {
+                throw new ArgumentOutOfRangeException(key);
+            }
             return new Configurable<T> { Value = defaultValue };
         }
     }
@@ -291,12 +288,9 @@ namespace Menu.Remix.MixedUI
 // Holds the range type, in the namespace that STIADOptions imports.
 namespace Menu.Remix.MixedUI.ValueTypes
 {
-    // Kept as given; nothing reads it, so it is not enforced.
-    public class ConfigAcceptableRange<T>
+    public class ConfigAcceptableRange<T>(T min, T max)
     {
-        public ConfigAcceptableRange(T min, T max)
-        {
-        }
+        public bool IsValid(T value) => Comparer<T>.Default.Compare(min, value) <= 0 && Comparer<T>.Default.Compare(value, max) <= 0;
     }
 }
 

@@ -23,8 +23,9 @@ public class PlayerKeybind
         return new PlayerKeybind(keyboardPreset, gamepadPreset);
     }
 
+    // Only a player with a controller holds keys.
     public bool CheckRawPressed(int playerNumber)
     {
-        return heldKeys.Contains(keyboard) || heldKeys.Contains(gamepad);
+        return RWInput.PlayerRecentController(playerNumber) != null && (heldKeys.Contains(keyboard) || heldKeys.Contains(gamepad));
     }
 }

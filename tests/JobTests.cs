@@ -80,8 +80,11 @@ public class JobTests
     {
         RWInput.inputs[0] = Move(1, 0);
         GameShot(Up);
+        // A second Saint's frame doesn't reset the held key.
+        var other = new Player { SlugCatClass = saint.SlugCatClass, playerState = new PlayerState { playerNumber = 1 }, room = saint.room };
         PlayerKeybind.heldKeys.Add(KeyCode.LeftAlt);
         Frame();
+        other.Update(false);
         Frame();
         Assert.False(plugin.useSTIAD);
         Assert.EndsWith("mode is off", saint.room.game.cameras[0].hud.textPrompt.lastMessage);
