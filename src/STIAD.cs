@@ -6,9 +6,6 @@ using BepInEx.Logging;
 namespace stiadMod;
 
 [BepInPlugin("alvidor.stiad", "Saint Tongues In All Directions", "0.1.6")]
-
-
-
 public class STIAD : BaseUnityPlugin
 {
     public bool useSTIAD = true;
@@ -39,7 +36,6 @@ public class STIAD : BaseUnityPlugin
     private bool IsInit;
     private void STAttach(On.Player.Tongue.orig_Shoot orig, Player.Tongue self, Vector2 dir)
     {
-        Vector2 ydns;
         if (useSTIAD)
         {
             // In a Challenge arena session the input is read as player 0 whatever this player's
@@ -74,7 +70,7 @@ public class STIAD : BaseUnityPlugin
         }
         // The original direction still passes through VectorDecision when the mode is off, which
         // then returns it unchanged.
-        ydns = VectorDecision(dir);
+        Vector2 ydns = VectorDecision(dir);
         Debug.Log("dir:"+ydns.ToString());
         orig(self, ydns);
     }
@@ -148,8 +144,7 @@ public class STIAD : BaseUnityPlugin
 
             wasKeyPressedLastFrame[ynum] = FastChangeMode.CheckRawPressed(ynum);
 
-            // Uses non-short-circuit & on two bools; the result equals &&.
-            if (useSTIAD & !wasMousePressedLastFrame)
+            if (useSTIAD && !wasMousePressedLastFrame)
             {
                 if (Options.UseMouseButtonToStickOutTongue.Value)
                 {
@@ -180,10 +175,10 @@ public class STIAD : BaseUnityPlugin
                 }
             }
             // Remember the chosen button's state so a held button fires only once.
-            wasMousePressedLastFrame = Options.IsLeftButton.Value ? Input.GetMouseButton(0) : !Options.IsLeftButton.Value ? Input.GetMouseButton(1) : false;
+            wasMousePressedLastFrame = Input.GetMouseButton(Options.IsLeftButton.Value ? 0 : 1);
             // Cleared every frame so a later Shoot that is not mouse-driven does not reuse this
             // aim.
-            mouseDir = new Vector2(0f, 0f);
+            mouseDir = Vector2.zero;
 
         }
         orig(self, eu);

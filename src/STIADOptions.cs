@@ -44,7 +44,7 @@ public class STIADOptions : OptionInterface
 
             new OpLabel(10f, 520f, "跳过圣徒吐舌状态检查 | Skip saint tongue status check", false),
             new OpCheckBox(this.SkipTongueCheck, 10f, 490f),
-            new OpLabel(10f, 460f, ("注意 这可能会引发一系列问题 | Note: this may cause a series of problems."), false) {color = new Color(0.2f, 0.5f, 0.8f) },
+            new OpLabel(10f, 460f, "注意 这可能会引发一系列问题 | Note: this may cause a series of problems.", false) {color = new Color(0.2f, 0.5f, 0.8f) },
 
             new OpLabel(10f, 430f, "鼠标按键吐舌 | Mouse button controls tongue sticking out", false),
             new OpCheckBox(this.UseMouseButtonToStickOutTongue, 10f, 400f),
