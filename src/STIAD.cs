@@ -34,45 +34,45 @@ public class STIAD : BaseUnityPlugin
 
     private STIADOptions Options;
     private bool IsInit;
-    private void STAttach(On.Player.Tongue.orig_Shoot orig, Player.Tongue self, Vector2 dir)
+    private void Tongue_Shoot(On.Player.Tongue.orig_Shoot orig, Player.Tongue self, Vector2 dir)
     {
         if (useSTIAD)
         {
             // In a Challenge arena session the input is read as player 0 whatever this player's
             // number is.
-            int ynum = self.player.playerState.playerNumber;
+            int playerNumber = self.player.playerState.playerNumber;
             if (ModManager.MSC && self.player.room.world.game.IsArenaSession && self.player.room.world.game.GetArenaGameSession.chMeta != null)
             {
-                ynum = 0;
+                playerNumber = 0;
             }
-            Rewired.Controller yC = RWInput.PlayerRecentController(ynum);
-            Debug.Log(yC);
+            Rewired.Controller controller = RWInput.PlayerRecentController(playerNumber);
+            Debug.Log(controller);
             // Movement input is used for a keyboard only when the option is on and no mouse shot
             // was taken, so a mouse-aimed shot keeps its direction; a joystick always supplies it.
             if (
                     (
-                        yC is Rewired.Keyboard && Options.UseMoveingKeyToSpitOutTongueInEightDirections.Value
+                        controller is Rewired.Keyboard && Options.UseMoveingKeyToSpitOutTongueInEightDirections.Value
                         && !wasMousePressedLastFrame)
                     ||
-                    yC is Rewired.Joystick
+                    controller is Rewired.Joystick
                 )
             {
 
-                var yPkg = RWInput.PlayerInput(ynum, self.player.room.world.game.rainWorld);
+                var input = RWInput.PlayerInput(playerNumber, self.player.room.world.game.rainWorld);
                 // With no stick or key held, moveDir keeps its previous value, so an idle shot
                 // reuses the last held direction.
-                if (yPkg.x != 0 || yPkg.y != 0)
+                if (input.x != 0 || input.y != 0)
                 {
-                    moveDir = new Vector2(yPkg.x, yPkg.y).normalized;
+                    moveDir = new Vector2(input.x, input.y).normalized;
                 }
             }
 
         }
         // The original direction still passes through VectorDecision when the mode is off, which
         // then returns it unchanged.
-        Vector2 ydns = VectorDecision(dir);
-        Debug.Log("dir:"+ydns.ToString());
-        orig(self, ydns);
+        Vector2 direction = VectorDecision(dir);
+        Debug.Log("dir:"+direction.ToString());
+        orig(self, direction);
     }
 
     private Vector2 VectorDecision(Vector2 dir)
@@ -81,37 +81,37 @@ public class STIAD : BaseUnityPlugin
         {
             return dir;
         }
-        Vector2 ydns;
+        Vector2 direction;
         // A mouse direction wins over movement; it is only non-zero during the Shoot call made
         // from Player_Update.
         if (moveDir == Vector2.zero)
         {
-            ydns = mouseDir;
+            direction = mouseDir;
             Debug.Log("moveDir is zero, return mouseDir");
         }
         else if (mouseDir == Vector2.zero)
         {
-           ydns = moveDir;
+           direction = moveDir;
            Debug.Log("mouseDir is zero, return moveDir");
             // With the movement option off, a stored moveDir (from a joystick) is ignored and the
             // game's own direction is used.
             if (!Options.UseMoveingKeyToSpitOutTongueInEightDirections.Value)
             {
-                ydns = dir;
+                direction = dir;
             }
         }
         else
         {
-            ydns = mouseDir;
+            direction = mouseDir;
             Debug.Log("mouseDir and moveDir are zero, return mouseDir");
         }
         // Both sources empty falls back to the game's direction, so the tongue never receives a
         // zero vector from here.
-        if (ydns == Vector2.zero)
+        if (direction == Vector2.zero)
         {
-                ydns = dir;
+                direction = dir;
         }
-        return ydns;
+        return direction;
     }
 
     private bool Player_SaintTongueCheck(On.Player.orig_SaintTongueCheck orig, Player self)
@@ -127,22 +127,22 @@ public class STIAD : BaseUnityPlugin
     {
         if (self.SlugCatClass == MoreSlugcats.MoreSlugcatsEnums.SlugcatStatsName.Saint)
         {
-            int ynum = self.playerState.playerNumber;
+            int playerNumber = self.playerState.playerNumber;
             if (ModManager.MSC && self.room.world.game.IsArenaSession &&
                 self.room.world.game.GetArenaGameSession.chMeta != null)
             {
-                ynum = 0;
+                playerNumber = 0;
             }
 
             // Edge detection: the toggle fires once per press, not every frame the key is held.
-            if (FastChangeMode.CheckRawPressed(ynum) && !wasKeyPressedLastFrame[ynum])
+            if (FastChangeMode.CheckRawPressed(playerNumber) && !wasKeyPressedLastFrame[playerNumber])
             {
                 useSTIAD = !useSTIAD;
             
                 self.room.game.cameras[0].hud.textPrompt.AddMessage(useSTIAD ? "圣徒吐舌全向模式开启 | Saint Tongue omnidirectional mode is on" : "圣徒吐舌全向模式关闭 | Saint Tongue omnidirectional mode is off", 10, 10, false, true);
             }
 
-            wasKeyPressedLastFrame[ynum] = FastChangeMode.CheckRawPressed(ynum);
+            wasKeyPressedLastFrame[playerNumber] = FastChangeMode.CheckRawPressed(playerNumber);
 
             if (useSTIAD && !wasMousePressedLastFrame)
             {
@@ -165,7 +165,7 @@ public class STIAD : BaseUnityPlugin
                         if (Input.GetMouseButton(whichButton) && !wasMousePressedLastFrame)
                         {
                             wasMousePressedLastFrame = true;
-                            // mouseDir is set before Shoot so the STAttach hook sees it inside
+                            // mouseDir is set before Shoot so the Tongue_Shoot hook sees it inside
                             // VectorDecision.
                             mouseDir = (worldPos - self.MapOwnerInRoomPosition).normalized;
                             self.tongue.Shoot(mouseDir);
@@ -195,7 +195,7 @@ public class STIAD : BaseUnityPlugin
         {
             // Set before the hooks so a failure part way still prevents a second attempt.
             IsInit = true;
-            On.Player.Tongue.Shoot += STAttach;
+            On.Player.Tongue.Shoot += Tongue_Shoot;
             On.Player.SaintTongueCheck += Player_SaintTongueCheck;
             On.Player.Update += Player_Update;
             FastChangeMode = ImprovedInput.PlayerKeybind.Register(
