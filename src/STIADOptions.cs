@@ -26,7 +26,7 @@ public class STIADOptions : OptionInterface
         UseMouseButtonToStickOutTongue = config.Bind("UseMouseButtonToStickOutTongue", true);
         SaintTonguiMaxLength = config.Bind("SaintTonguiMaxLength", 170f, new ConfigAcceptableRange<float>(170f, 500f));
         Fairness = config.Bind("Fairness", false);
-        // Also decides in STAttach whether keyboard movement keys supply the tongue direction.
+        // Also decides in Tongue_Shoot whether keyboard movement keys supply the tongue direction.
         UseMoveingKeyToSpitOutTongueInEightDirections = config.Bind<bool>("UseMoveingKeyToSpitOutTongueInEightDirections", true);
         IsLeftButton = config.Bind<bool>("IsLeftButton", true);
     }
